@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 namespace Scrpts.Game_Level
@@ -258,7 +257,7 @@ namespace Scrpts.Game_Level
             objectUIExtension.OnPointerUp(null);
 
             yield return new WaitForEndOfFrame();
-            objectUIExtension.EditableObject = true;
+            objectUIExtension.EditableObject = editableObject;
             yield return new WaitForEndOfFrame();
 
             // Shop objects stop after their row type is set and do not run OnDropDown.

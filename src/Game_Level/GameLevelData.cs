@@ -180,9 +180,9 @@ namespace Scrpts.Game_Level
             }
 
 
-            // The file count in the folder is halved, so with 10 files only indices 0 to 4 are
+            // The level files in the folder are counted, so with 10 files indices 0 to 9 are
             // read; levels with no file read keep the defaults set in ReadData.
-            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(GameGridPath)).GetFiles().Length / 2;
+            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(GameGridPath)).GetFiles("*.json").Length;
 
             if (filesCount <= 0)
             {
@@ -226,7 +226,7 @@ namespace Scrpts.Game_Level
             }
 
 
-            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(InventoryGridPath)).GetFiles().Length / 2;
+            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(InventoryGridPath)).GetFiles("*.json").Length;
 
             if (filesCount <= 0)
             {
@@ -268,7 +268,7 @@ namespace Scrpts.Game_Level
             }
 
 
-            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(ShopGridPath)).GetFiles().Length / 2;
+            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(ShopGridPath)).GetFiles("*.json").Length;
 
             if (filesCount <= 0)
             {
@@ -329,7 +329,7 @@ namespace Scrpts.Game_Level
             }
 
 
-            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(GameGridPath)).GetFiles().Length / 2;
+            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(GameGridPath)).GetFiles("*.json").Length;
 
             if (filesCount <= 0)
             {
@@ -373,7 +373,7 @@ namespace Scrpts.Game_Level
             }
 
 
-            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(InventoryGridPath)).GetFiles().Length / 2;
+            int filesCount = new System.IO.DirectoryInfo(DataHandler.GetFolderPath(InventoryGridPath)).GetFiles("*.json").Length;
 
             if (filesCount <= 0)
             {
