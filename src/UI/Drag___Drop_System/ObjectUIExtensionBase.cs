@@ -37,6 +37,8 @@ namespace Scrpts.UI.Drag___Drop_System
             // this piece.
             panelsUI = FindObjectsOfType<PanelUIExtension>();
             canvas = GameObject.FindGameObjectWithTag("Canvas").transform;
+            // A shop clone whose purchase is refused is dropped back here.
+            lastParent = transform.parent;
         }
 
         public virtual void Start()
