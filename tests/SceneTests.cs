@@ -14,12 +14,16 @@ public class SceneTests : SaveFolderTest
         return scene = new GameScene(buildIndex);
     }
 
-    /// <summary>Level 0: a red laser at (5, 2) whose beam misses the red star at (8, 6), a '\' mirror in the backpack.</summary>
+    /// <summary>
+    /// Level 0: a red laser at (5, 2) whose beam misses the red star at (8, 6), a blue laser at (8, 2) whose
+    /// beam reaches it, a '\' mirror in the backpack.
+    /// </summary>
     GameScene DesignLevel0()
     {
         Load(2);
         scene.Move("spawner", 0, 0, "board", 5, 2);
         scene.Move("spawner", 0, 4, "board", 8, 6);
+        scene.Move("spawner", 0, 1, "board", 8, 2);
         scene.Move("spawner", 0, 3, "backpack", 0, 0);
         return Load(1);
     }
@@ -97,11 +101,7 @@ public class SceneTests : SaveFolderTest
     public void TheBeamByAMirrorCompletesTheLevelUntilTheMirrorLeaves()
     {
         DesignLevel0();
-        PlayerData data = Player.Instance.Data;
-        Load(2);
-        scene.Move("spawner", 0, 1, "board", 8, 2);
-        Load(1);
-        Assert.Empty(data.CompletedLevels);
+        Assert.Empty(Player.Instance.Data.CompletedLevels);
 
         scene.Move("backpack", 0, 0, "board", 5, 6);
         Assert.Equal(new[] { 0 }, Player.Instance.Data.CompletedLevels);

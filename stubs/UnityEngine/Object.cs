@@ -66,6 +66,7 @@ namespace UnityEngine
         /// <summary>Deferred to the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj as GameObject ?? ((Component)obj).gameObject);
 
+        /// <summary>No scene is unloaded here, so there is nothing to keep.</summary>
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T[] FindObjectsOfType<T>() =>
