@@ -57,16 +57,18 @@ public class SceneTests : SaveFolderTest
         scene.Move("backpack", 0, 0, "board", 4, 4);
 
         Assert.Equal('\\', scene.Letter("board", 4, 4));
-        foreach (GameLevelData[] levels in new[] { scene.GameLevel.GameLevelDatas, null })
+        AssertMirrorMovedToBoard(scene.GameLevel.GameLevelDatas);
+        scene.Quit();
+        AssertMirrorMovedToBoard(GameLevelHandler.ReadData());
+
+        void AssertMirrorMovedToBoard(GameLevelData[] data)
         {
-            GameLevelData[] data = levels ?? GameLevelHandler.ReadData();
             Assert.Equal(ObjectType.None, Stored(data, "backpack", 0, 0).ObjectType);
             CellData cell = Stored(data, "board", 4, 4);
             Assert.Equal(ObjectType.Mirror, cell.ObjectType);
             Assert.Equal(new UnityEngine.Vector2Int(4, 4), cell.MirrorObject.Position);
             Assert.Equal(90, cell.MirrorObject.Rotation.z);
             Assert.True(cell.Editable);
-            scene.Quit();
         }
     }
 
