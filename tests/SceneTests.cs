@@ -77,8 +77,16 @@ public class SceneTests : SaveFolderTest
     {
         Load(2);
         scene.Move("spawner", 0, 2, "shop", 1, 2);
+        scene.Move("spawner", 0, 3, "backpack", 0, 0);
         Assert.Equal(100u, Player.GetBalance());
         Load(1);
+
+        // The shop refuses a backpack piece: it goes back and stays stored, and it is no shop piece later.
+        scene.Move("backpack", 0, 0, "shop", 0, 0);
+        Assert.Equal(ObjectType.Mirror, Stored(scene.GameLevel.GameLevelDatas, "backpack", 0, 0).ObjectType);
+        scene.Move("backpack", 0, 0, "board", 4, 4);
+        Assert.Equal(100u, Player.GetBalance());
+        Assert.Equal('.', scene.Letter("backpack", 0, 0));
 
         scene.Move("shop", 1, 2, "board", 3, 3);
         Assert.Equal(90u, Player.GetBalance());
@@ -113,6 +121,12 @@ public class SceneTests : SaveFolderTest
         scene.Move("board", 5, 6, "backpack", 0, 0);
         Assert.Empty(Player.Instance.Data.CompletedLevels);
         Assert.Equal("white", scene.ButtonColour(0));
+
+        // A completion saved earlier stays when the beam leaves the star.
+        scene.Move("backpack", 0, 0, "board", 5, 6);
+        Load(1);
+        scene.Move("board", 5, 6, "backpack", 0, 0);
+        Assert.Equal(new[] { 0 }, Player.Instance.Data.CompletedLevels);
     }
 
     [Fact]

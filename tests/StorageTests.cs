@@ -67,6 +67,8 @@ public class StorageTests : SaveFolderTest
             try { read = await GameLevelHandler.ReadDataAsync(); }
             catch (JsonException) { }
         }
+        // The board files were all written before the backpack's: read them again, whole.
+        read = await GameLevelHandler.ReadDataAsync();
 
         Assert.Equal(ObjectType.Mirror, read[23].inventoryData.Rows[1].Cells[2].ObjectType);
         Assert.Equal(ObjectType.Mirror, read[15].gridData.Rows[4].Cells[7].ObjectType);

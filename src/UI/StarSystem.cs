@@ -25,6 +25,7 @@ namespace Scrpts.UI
         [SerializeField] private bool IsOnInventory;
         [SerializeField] private bool IsOnShop;
         [SerializeField] private Vector2Int LastPosition;
+        private bool CompletedLevel;
 
         public static event Action<Vector2Int, Vector3, Vector3, bool, bool, bool, bool> SaveData;
         public static event Action<Vector2Int, bool, bool, bool> RemoveData;
@@ -130,6 +131,7 @@ namespace Scrpts.UI
             Debug.Log("On Hit Star");
 
             Player.Instance.Data.CompletedLevels.Add(Player.Instance.Data.LastLevel);
+            CompletedLevel = true;
             // Unlocks LastLevel + 1, for example completing level 3 unlocks 4. This is not undone
             // when the hit stops.
             Player.Instance.Data.UnlockedLevels.Add(Player.Instance.Data.LastLevel + 1);
@@ -140,14 +142,15 @@ namespace Scrpts.UI
         {
             int activeInt = SceneManager.GetActiveScene().buildIndex;
             if (activeInt != 1) return;
-            // Only undoes completion if it was recorded, mirroring the guard in OnHitStarHandler.
-            if (!Player.Instance.Data.CompletedLevels.Contains(Player.Instance.Data.LastLevel)) return;
+            // Only undoes a completion that this star recorded, so one saved earlier stays.
+            if (!CompletedLevel) return;
 
             if (!IsMachingColors(type, laserColor)) return;
 
             Debug.Log("On Hit Star");
 
             Player.Instance.Data.CompletedLevels.Remove(Player.Instance.Data.LastLevel);
+            CompletedLevel = false;
 
             LevelButtonRenderer.OnSelectButton_Invoke();
         }

@@ -128,12 +128,15 @@ namespace Scrpts.UI.Drag___Drop_System
                 }
 
                 TargetPanel = targetPanel.transform;
-                ActuallyRowType = targetPanel.CanDropObject(type) ? targetPanel.GetType() : PanelUIExtension.Type.None;
+                // A refusing panel sends the piece back to its last cell, where it stays unless it is
+                // a clone, which is refunded and destroyed.
+                ActuallyRowType = targetPanel.CanDropObject(type) ? targetPanel.GetType() : IsClone ? PanelUIExtension.Type.None : lastParent.GetComponent<PanelUIExtension>().GetType();
             }
             else
             {
                 TargetPanel = null;
-                ActuallyRowType = PanelUIExtension.Type.None;
+                // With no panel near, the piece goes back to its last cell.
+                ActuallyRowType = lastParent.GetComponent<PanelUIExtension>().GetType();
             }
         }
 
@@ -145,11 +148,11 @@ namespace Scrpts.UI.Drag___Drop_System
             {
                 PanelUIExtension panelUI = TargetPanel.GetComponent<PanelUIExtension>();
 
-                // A disallowed target falls back to the previous parent. The type is still
-                // overwritten with the panel's type.
+                // A disallowed target falls back to the previous parent. The piece keeps its type
+                // there, unless it is a clone, which takes the panel's type.
                 if (!panelUI.CanDropObject(type)) parent = lastParent;
 
-                type = panelUI.GetType();
+                if (parent == TargetPanel || IsClone) type = panelUI.GetType();
             }
 
             // Uses the updated type, so dropping a clone back onto a shop refunds 10 coins in
