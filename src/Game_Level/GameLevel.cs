@@ -204,8 +204,8 @@ namespace Scrpts.Game_Level
                                 laserPrefab = Prefabs.LaserPrefabs[0];
                             }
 
-                            ObjectUIExtension objectUIExtension = Instantiate(laserPrefab.Prefab, laserData.WorldPosition, Quaternion.Euler(laserData.Rotation), gridControler.GridContainer.GetChild(laserData.Position.y).GetChild(laserData.Position.x)).GetComponent<ObjectUIExtension>();
-                            StartCoroutine(InitGridProperties(objectUIExtension, cell.Editable, type));
+                            ObjectUIExtension laserObjectUIExtension = Instantiate(laserPrefab.Prefab, laserData.WorldPosition, Quaternion.Euler(laserData.Rotation), gridControler.GridContainer.GetChild(laserData.Position.y).GetChild(laserData.Position.x)).GetComponent<ObjectUIExtension>();
+                            StartCoroutine(InitGridProperties(laserObjectUIExtension, cell.Editable, type));
 
                             break;
                         case ObjectType.Mirror:
@@ -220,8 +220,8 @@ namespace Scrpts.Game_Level
                                 mirrorPrefab = Prefabs.MirrorPrefabs[0];
                             }
 
-                            ObjectUIExtension oObjectUIExtension = Instantiate(mirrorPrefab.Prefab, mirrorData.WorldPosition, Quaternion.Euler(mirrorData.Rotation), gridControler.GridContainer.GetChild(mirrorData.Position.y).GetChild(mirrorData.Position.x)).GetComponent<ObjectUIExtension>();
-                            StartCoroutine(InitGridProperties(oObjectUIExtension, cell.Editable, type));
+                            ObjectUIExtension mirrorObjectUIExtension = Instantiate(mirrorPrefab.Prefab, mirrorData.WorldPosition, Quaternion.Euler(mirrorData.Rotation), gridControler.GridContainer.GetChild(mirrorData.Position.y).GetChild(mirrorData.Position.x)).GetComponent<ObjectUIExtension>();
+                            StartCoroutine(InitGridProperties(mirrorObjectUIExtension, cell.Editable, type));
 
                             break;
                         case ObjectType.Star:
@@ -235,8 +235,8 @@ namespace Scrpts.Game_Level
                                 starPrefab = Prefabs.StarPrefab;
                             }
 
-                            ObjectUIExtension uObjectUIExtension = Instantiate(starPrefab.Prefab, starData.WorldPosition, Quaternion.Euler(starData.Rotation), gridControler.GridContainer.GetChild(starData.Position.y).GetChild(starData.Position.x)).GetComponent<ObjectUIExtension>();
-                            StartCoroutine(InitGridProperties(uObjectUIExtension, cell.Editable, type));
+                            ObjectUIExtension starObjectUIExtension = Instantiate(starPrefab.Prefab, starData.WorldPosition, Quaternion.Euler(starData.Rotation), gridControler.GridContainer.GetChild(starData.Position.y).GetChild(starData.Position.x)).GetComponent<ObjectUIExtension>();
+                            StartCoroutine(InitGridProperties(starObjectUIExtension, cell.Editable, type));
 
                             break;
                     }
@@ -404,9 +404,9 @@ namespace Scrpts.Game_Level
 
                 cellData.Editable = !IsOnGrid || Editable;
 
-                LaserData starData = new LaserData{ Position = Position, WorldPosition = WorldPosition, Rotation = Rotation, LaserColor = LaserColor };
+                LaserData laserData = new LaserData{ Position = Position, WorldPosition = WorldPosition, Rotation = Rotation, LaserColor = LaserColor };
 
-                cellData.LaserObject = starData;
+                cellData.LaserObject = laserData;
         }
 
         /// <summary>
