@@ -53,7 +53,7 @@ namespace Scrpts.UI
         /// </summary>
         private void Update()
         {
-            PanelUIExtension.Type rowType = transform.parent.TryGetComponent(out ObjectUIExtension obj) ? obj.ActuallyRowType : PanelUIExtension.Type.None;
+            PanelUIExtension.Type rowType = transform.parent.TryGetComponent(out ObjectUIExtension piece) ? piece.ActuallyRowType : PanelUIExtension.Type.None;
 
             IsOnGrid = rowType == PanelUIExtension.Type.GameGrid;
             IsOnInventory = rowType == PanelUIExtension.Type.Backpack;

@@ -80,12 +80,12 @@ namespace Scrpts.UI
         /// </summary>
         private void Update()
         {
-            IsOnGrid = StarRenderer.TryGetComponent(out ObjectUIExtension obj) &&
-                       obj.ActuallyRowType == PanelUIExtension.Type.GameGrid;
-            IsOnInventory = StarRenderer.TryGetComponent(out ObjectUIExtension obj1) &&
-                            obj1.ActuallyRowType == PanelUIExtension.Type.Backpack;
-            IsOnShop = StarRenderer.TryGetComponent(out ObjectUIExtension obj2) &&
-                       obj2.ActuallyRowType == PanelUIExtension.Type.Shop;
+            IsOnGrid = StarRenderer.TryGetComponent(out ObjectUIExtension gridPiece) &&
+                       gridPiece.ActuallyRowType == PanelUIExtension.Type.GameGrid;
+            IsOnInventory = StarRenderer.TryGetComponent(out ObjectUIExtension inventoryPiece) &&
+                            inventoryPiece.ActuallyRowType == PanelUIExtension.Type.Backpack;
+            IsOnShop = StarRenderer.TryGetComponent(out ObjectUIExtension shopPiece) &&
+                       shopPiece.ActuallyRowType == PanelUIExtension.Type.Shop;
         }
 
 
@@ -118,10 +118,10 @@ namespace Scrpts.UI
 
         private void OnHitStarHandler(Color laserColor)
         {
-            int activeInt = SceneManager.GetActiveScene().buildIndex;
+            int buildIndex = SceneManager.GetActiveScene().buildIndex;
             // Level completion is only tracked in the scene with build index 1. Other scenes
             // ignore hits.
-            if (activeInt != 1) return;
+            if (buildIndex != 1) return;
             // Already completed, so repeated hits do not add the level or unlock the next one
             // twice.
             if (Player.Instance.Data.CompletedLevels.Contains(Player.Instance.Data.LastLevel)) return;
@@ -140,8 +140,8 @@ namespace Scrpts.UI
         }
         private void OnStopHitStarHandler(Color laserColor)
         {
-            int activeInt = SceneManager.GetActiveScene().buildIndex;
-            if (activeInt != 1) return;
+            int buildIndex = SceneManager.GetActiveScene().buildIndex;
+            if (buildIndex != 1) return;
             // Only undoes a completion that this star recorded, so one saved earlier stays.
             if (!CompletedLevel) return;
 
@@ -161,11 +161,11 @@ namespace Scrpts.UI
             if (!IsOnGrid && !IsOnInventory && !IsOnShop) return;
 
             Transform element = transform.parent;
-            Transform row = element.parent;
+            Transform cell = element.parent;
 
-            // The index is (row's sibling index, row's parent's sibling index). It relies on the
-            // hierarchy star → element → row → panel.
-            Vector2Int index = new Vector2Int(row.GetSiblingIndex(), row.parent.GetSiblingIndex());
+            // The index is (cell's sibling index, its row's sibling index). It relies on the
+            // hierarchy star → element → cell → row.
+            Vector2Int index = new Vector2Int(cell.GetSiblingIndex(), cell.parent.GetSiblingIndex());
 
             Vector3 position = element.position;
             Vector3 rotation = element.rotation.eulerAngles;
@@ -183,8 +183,7 @@ namespace Scrpts.UI
         {
             if (!IsOnGrid && !IsOnInventory && !IsOnShop) return;
 
-            Vector2Int position = LastPosition;
-            RemoveData?.Invoke(position, IsOnGrid, IsOnInventory, IsOnShop);
+            RemoveData?.Invoke(LastPosition, IsOnGrid, IsOnInventory, IsOnShop);
         }
 
 
