@@ -209,9 +209,7 @@ namespace Scrpts.Game_Level
                 // JsonUtility fills only the fields found in the file, so missing fields keep the
                 // class defaults.
                 string json = System.IO.File.ReadAllText(path);
-                GameGridData _data = JsonUtility.FromJson<GameGridData>(json);
-
-                data[i].gridData = _data;
+                data[i].gridData = JsonUtility.FromJson<GameGridData>(json);
             }
         }
         static void ReadInvntoryData(ref GameLevelData[] data)
@@ -251,9 +249,7 @@ namespace Scrpts.Game_Level
                 }
 
                 string json = System.IO.File.ReadAllText(path);
-                GameInventoryData _data = JsonUtility.FromJson<GameInventoryData>(json);
-
-                data[i].inventoryData = _data;
+                data[i].inventoryData = JsonUtility.FromJson<GameInventoryData>(json);
             }
         }
         static void ReadShopData(ref GameLevelData[] data)
@@ -293,9 +289,7 @@ namespace Scrpts.Game_Level
                 }
 
                 string json = System.IO.File.ReadAllText(path);
-                GameShopData _data = JsonUtility.FromJson<GameShopData>(json);
-
-                data[i].shopData = _data;
+                data[i].shopData = JsonUtility.FromJson<GameShopData>(json);
             }
         }
 
@@ -354,9 +348,7 @@ namespace Scrpts.Game_Level
                 }
 
                 string json = await System.IO.File.ReadAllTextAsync(path);
-                GameGridData _data = JsonUtility.FromJson<GameGridData>(json);
-
-                data[i].gridData = _data;
+                data[i].gridData = JsonUtility.FromJson<GameGridData>(json);
             }
 
             return data;
@@ -398,9 +390,7 @@ namespace Scrpts.Game_Level
                 }
 
                 string json = await System.IO.File.ReadAllTextAsync(path);
-                GameInventoryData _data = JsonUtility.FromJson<GameInventoryData>(json);
-
-                data[i].inventoryData = _data;
+                data[i].inventoryData = JsonUtility.FromJson<GameInventoryData>(json);
             }
 
             return data;
