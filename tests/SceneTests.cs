@@ -43,11 +43,19 @@ public class SceneTests : SaveFolderTest
         scene.Move("spawner", 0, 2, "board", 20, 20);
         scene.Move("spawner", 0, 4, "shop", 3, 5);
         Load(1);
+        AssertLoaded();
 
-        Assert.Equal('B', scene.Letter("board", 2, 3));
-        Assert.Equal('/', scene.Letter("board", 20, 20));
-        Assert.Equal('S', scene.Letter("shop", 3, 5));
-        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ObjectUIExtension>().Length);
+        // Selecting the loaded level again rebuilds the panels the same.
+        scene.Click(0);
+        AssertLoaded();
+
+        void AssertLoaded()
+        {
+            Assert.Equal('B', scene.Letter("board", 2, 3));
+            Assert.Equal('/', scene.Letter("board", 20, 20));
+            Assert.Equal('S', scene.Letter("shop", 3, 5));
+            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ObjectUIExtension>().Length);
+        }
     }
 
     [Fact]

@@ -14,9 +14,13 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour owner, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
         static readonly List<GameObject> destroyed = new List<GameObject>();
 
-        /// <summary>Starts, Updates, the coroutines that yielded before this frame, then the deferred destroys.</summary>
+        /// <summary>
+        /// The destroys that the host's pointer calls asked for, as Unity does them before the frame's end, then Starts,
+        /// Updates, the coroutines that yielded before this frame, and the deferred destroys.
+        /// </summary>
         public static void Frame()
         {
+            DestroyDeferred();
             foreach (MonoBehaviour behaviour in Behaviours().Where(b => !b.started))
             {
                 behaviour.started = true;
